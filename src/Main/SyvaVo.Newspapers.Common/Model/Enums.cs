@@ -1,0 +1,6 @@
+namespace SyvaVo.Newspapers.Common.Model
+{
+    public enum ShowNewsInType { InsideThisApp, DefaultBrowser };
+
+    public enum SortingType { FrequentlyRead, Alphabetically };
+}
