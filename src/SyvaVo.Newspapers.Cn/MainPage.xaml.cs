@@ -199,7 +199,7 @@ namespace SyvaVo.Newspapers.Cn
                 var scrollPosition = (double)this.State[key];
 
                 RoutedEventHandler handler = null;
-                handler = (RoutedEventHandler)((sender, e1) => 
+                handler = (sender, e1) =>
                 {
                     try
                     {
@@ -213,7 +213,7 @@ namespace SyvaVo.Newspapers.Cn
                     {
                     }
                     listBox.Loaded -= handler;
-                });
+                };
                 listBox.Loaded += handler;
             }
         }
