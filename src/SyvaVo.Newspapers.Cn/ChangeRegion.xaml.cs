@@ -45,7 +45,7 @@ namespace SyvaVo.Newspapers.Cn
             {
                 var scrollPosition = (double)this.State[ScrollPositionKey];
 
-                RegionListBox.Loaded += (n, i) => 
+                RegionListBox.Loaded += (sender, e1) =>
                 {
                     try
                     {
