@@ -34,8 +34,7 @@ namespace SyvaVo.Newspapers.Cn
         {
             base.OnNavigatedFrom(e);
             var scrollViewer = RegionListBox.Descendents().OfType<ScrollViewer>().FirstOrDefault();
-            var val = scrollViewer != null ? scrollViewer.VerticalOffset : 0;
-            this.State[ScrollPositionKey] = val;
+            this.State[ScrollPositionKey] = scrollViewer != null ? scrollViewer.VerticalOffset : 0;
         }
 
         protected override void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e)

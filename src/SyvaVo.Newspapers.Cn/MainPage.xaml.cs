@@ -165,8 +165,7 @@ namespace SyvaVo.Newspapers.Cn
         private void SaveListboxPosition(ListBox listBox, string key)
         {
             var scrollViewer = listBox.Descendents().OfType<ScrollViewer>().FirstOrDefault();
-            var val = scrollViewer != null ? scrollViewer.VerticalOffset : 0;
-            this.State[key] = val;
+            this.State[key] = scrollViewer != null ? scrollViewer.VerticalOffset : 0;
         }
 
         protected override void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e)

@@ -65,8 +65,7 @@ namespace SyvaVo.Newspapers.Common.Model
 
         public Guid[] GetHistory()
         {
-            Guid[] result = this._history.ToArray();
-            return result;
+            return this._history.ToArray();
         }
 
 
@@ -90,8 +89,7 @@ namespace SyvaVo.Newspapers.Common.Model
                 frequencyInfo.Frequency++;
             }
 
-            FrequencyInfo[] result = dic.Values.ToArray();
-            return result;
+            return dic.Values.ToArray();
         }
     }
 }

@@ -98,8 +98,7 @@ namespace SyvaVo.Newspapers.Common.Model
 
         public Publication[] SortList(IList<Publication> items)
         {
-            Publication[] result = items.OrderBy(v => v.Title).ToArray();
-            return result;
+            return items.OrderBy(v => v.Title).ToArray();
         }
 
 
@@ -166,13 +165,12 @@ namespace SyvaVo.Newspapers.Common.Model
 
         private static Publication ParsePublication(XElement newspaper)
         {
-            Publication publication = new Publication()
+            return new Publication()
             {
                 Id = Guid.Parse(newspaper.Attribute("id").Value),
                 Title = newspaper.Attribute("title").Value,
                 Url = new Uri(newspaper.Attribute("url").Value)
             };
-            return publication;
         }
 
 
